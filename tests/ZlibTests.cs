@@ -23,10 +23,13 @@ public class ZlibTests
 
 	byte[] dest;
 
+	int destLen;
+
 	int ZUncompress(byte[] source, int sourceLen, int destLen)
 	{
 		dest = new byte[destLen];
-		return Uncompress.ZUncompress(ref dest, ref destLen, ref source, sourceLen);
+		this.destLen = destLen;
+		return Uncompress.ZUncompress(ref dest, ref this.destLen, ref source, sourceLen);
 	}
 
 	[Fact]
@@ -83,10 +86,12 @@ public class ZlibTests
 	[Fact]
 	public void ZUncompress_InflatesIntoTheCallersBuffer()
 	{
-		Assert.Equal(0, ZUncompress(Packed, Packed.Length, Data.Length));
-		Assert.Equal(Data, dest);
+		Assert.Equal(0, ZUncompress(Packed, Packed.Length, Data.Length + 10));
+		Assert.Equal(Data, dest.Take(destLen));
+		Assert.Equal(Data.Length, destLen);
 		Assert.Equal(0, ZUncompress(ZlibHelper.CompressData(new byte[0]), 8, 0));
-		Assert.Equal(0, ZUncompress(Packed, 0, 0));
+		Assert.Equal(0, ZUncompress(Packed, 0, 10));
+		Assert.Equal(0, destLen);
 	}
 
 	[Fact]

@@ -31,15 +31,18 @@ namespace ComponentAce.Compression.Libs.zlib
             }
             // Zero-length input returns Z_OK without inflating anything.
             if(stream.avail_in == 0)
+            {
+                destLen = 0;
                 return err;
+            }
             stream.next_in = Source;
 
-            // Caller's buffer size caps output; the inflate outcome is never stored back into
-            // destLen here.
+            // Caller's buffer size caps output; destLen then holds the number of bytes written.
             stream.avail_out = destLen;
             stream.next_out = destination;
 
             err = stream.inflate(Z_NO_FLUSH);
+            destLen -= stream.avail_out;
             switch (err)
             {
                 // No dictionary can be supplied here, so a stream requiring one is treated as
