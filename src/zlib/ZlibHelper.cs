@@ -75,7 +75,7 @@ namespace zlib
 				memoryStream = new MemoryStream();
 
 				// Built without a compression level, this stream inflates what is written to it;
-				// the overload with a level at line 186 deflates instead.
+				// the overload with a level in CompressData(byte[]) deflates instead.
 				zOutputStream = new ZOutputStream(memoryStream);
 
 				//压缩后的数据放入流中
